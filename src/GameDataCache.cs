@@ -55,6 +55,8 @@ public class GameDataCache : MonoBehaviour {
 		
 		Instance = this;
 		dataLoaded = true;
+		// A completed purchase unlocks the bike named by the item.
+		AVInAppUnity.purchaseCompleted += (item) => UnlockBike(System.Array.IndexOf(BikeReferenceNames, item.referenceName));
 		
 		activeBike = (eBikeTypes)PlayerPrefs.GetInt(activeBikeKey);
 		lastGridIndex = PlayerPrefs.GetInt(activeGridKey);

@@ -1,0 +1,35 @@
+/// <summary>
+/// Indexes AchievementHandler's flags, PlayerPrefs keys and Play keys, in the order of its key lists.
+/// </summary>
+public enum eAchievements {
+	completeLevel1,
+	completeLevel10,
+	completeLevel20,
+	completeLevel30,
+	completeLevel40,
+	get3StarsOn1_10,
+	get3StarsOn11_20,
+	get3StarsOn21_30,
+	get3StarsOn31_40,
+	get3StarsOn_All,
+	completeALevelIn10Secs,
+	completeLevel31In80Secs,
+	doABackFlip,
+	combo2BackFlips,
+	combo3BackFlips,
+	doAFrontFlip,
+	combo2FrontFlips,
+	combo3FrontFlips,
+	comboFrontAndBackFlip,
+	score100PointWheelie,
+	score250PointWheelie,
+	score500PointWheelie,
+	score100PointEndo,
+	score250PointEndo,
+	score500PointEndo,
+	score25AirTime,
+	score50AirTime,
+	score100AirTime,
+	score140AirTime,
+	completeAllAchievements
+}

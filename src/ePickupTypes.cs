@@ -1,0 +1,6 @@
+public enum ePickupTypes {
+	ePickupNone,
+	ePickupCoin,
+	ePickupHealth,
+	ePickupMine
+}
