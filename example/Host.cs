@@ -62,7 +62,7 @@ public static class Host {
 		List<string> screens = new List<string>(), texts = new List<string>(), sprites = new List<string>(), buttons = new List<string>();
 		foreach(GameObject go in EngineHost.SceneObjects()) {
 			if(!go.activeInHierarchy) continue;
-			if(go.GetComponent<ScreenTransition>() != null || go.GetComponent<PauseHandler>() != null || go.GetComponent<EndLevelHandler>() != null) screens.Add(go.name);
+			if(go.GetComponent<ScreenTransition>() != null || go.GetComponent<PauseHandler>() != null || go.GetComponent<EndLevelHandler>() != null || go.GetComponent<CustomAppStorePage>() != null) screens.Add(go.name);
 			tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
 			if(text != null && text.text != "") texts.Add(go.name + "=\"" + text.text + "\"");
 			tk2dBaseSprite sprite = go.GetComponent<tk2dBaseSprite>();
