@@ -312,9 +312,9 @@ public static class GameScene {
 		player.backWheel = Wheel("Back Wheel", body.transform, -0.6f);
 		player.frontWheel = Wheel("Front Wheel", body.transform, 0.6f);
 
-		GameObject head = Obj("Head", body.transform, 0, 0.6f);
+		GameObject head = Obj("Head", body.transform, 0, 0.45f);
 		SphereCollider headCollider = head.AddComponent<SphereCollider>();
-		headCollider.radius = 0.2f;
+		headCollider.radius = 0.25f;
 		headCollider.isTrigger = true;
 		player.playerCollisionCount = head.AddComponent<CollisionCount>();
 
