@@ -138,12 +138,13 @@ public class DynamicAds : MonoBehaviour {
 		
 		if (loadedAd && meshRender.enabled == true){
 			
-			// Hiding a full-screen ad also moves the rotation on to the next slot.
-			if(isFullScreen){ Hide(); }
 			GoogleAnalytics.Instance.LogEvent("House Ad Clicked", slotIdReference, url, 0);
 			
 			Debug.Log("Advert URL: "+url);
 			AVHouseAdInterface.OpenHouseAdUrl(url, slotIdReference);
+			// Hiding a full-screen ad also moves the rotation on to the next slot, so it comes after
+			// the tapped ad's URL is opened.
+			if(isFullScreen){ Hide(); }
 		}
 	}
 	
