@@ -120,6 +120,7 @@ public class RuleTests : GameTest {
 		Assert.InRange(p.levelBezierPoints[6].y, 0.01f, 0.99f);
 		Assert.Equal(new Vector3(103, 1, 0).ToString(), p.levelBezierPoints[14].ToString());
 		Assert.Equal(0, p.lowestPoint);
+		File.Delete(file);
 
 		LevelParser missing = new LevelParser();
 		missing.LoadLevelWithName("NoSuchLevel");

@@ -14,7 +14,7 @@ public class AVAdMobManager
 	public static AVAdMobManager Instance { get { return instance ?? (instance = new AVAdMobManager()); } }
 
 	bool bannerShowing, interstitialReady;
-	public AVAdPositionConfiguration bannerPosition;
+	AVAdPositionConfiguration bannerPosition;
 
 	public void CreateAdMobInterstitials() { interstitialReady = true; Debug.Log("[ads] interstitials created"); }
 	public bool IsAdMobInterstitialReady() { return interstitialReady; }

@@ -74,7 +74,6 @@ namespace UnityEngine
 	public class Collision
 	{
 		public GameObject gameObject;
-		public Collider collider;
 	}
 
 	public static class Physics
@@ -211,8 +210,8 @@ namespace UnityEngine
 			}
 			else
 			{
-				a.gameObject.SendMessage("OnCollision" + phase, new Collision { gameObject = b.gameObject, collider = b });
-				b.gameObject.SendMessage("OnCollision" + phase, new Collision { gameObject = a.gameObject, collider = a });
+				a.gameObject.SendMessage("OnCollision" + phase, new Collision { gameObject = b.gameObject });
+				b.gameObject.SendMessage("OnCollision" + phase, new Collision { gameObject = a.gameObject });
 			}
 		}
 	}

@@ -67,15 +67,13 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public bool mute;
-		public bool isPlaying { get; private set; }
 
 		public void Play()
 		{
-			isPlaying = true;
 			if (!mute && clip != null) Debug.Log("[sound] " + clip.name + (loop ? " (loop)" : ""));
 		}
 
-		public void Stop() { isPlaying = false; }
+		public void Stop() { }
 
 		public void PlayOneShot(AudioClip oneShot)
 		{

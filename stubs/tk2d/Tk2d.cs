@@ -29,15 +29,13 @@ public class tk2dTextMesh : MonoBehaviour
 public class tk2dSpriteAnimator : MonoBehaviour
 {
 	public bool playAutomatically = true;
-	public string playing;
 
 	public void Play(string clipName)
 	{
-		playing = clipName;
 		Debug.Log("[animation] " + gameObject.name + " plays " + clipName);
 	}
 
-	public void Stop() { playing = null; }
+	public void Stop() { }
 }
 
 public class tk2dButtonScript : MonoBehaviour
