@@ -118,7 +118,7 @@ public class GameTransition : ScreenTransition {
 	void AddMesh(MeshObject meshObject) {
 		int count = meshObject.MeshPoints.Count;
 		Vector3[] vertices = new Vector3[count * 2];
-		int[] triangles = new int[System.Math.Max(0, count - 1) * 6];
+		int[] triangles = new int[(int)Mathf.Max(0, count - 1) * 6];
 		
 		for(int i = 0; i < count; i++) {
 			MeshPoint point = meshObject.MeshPoints[i];

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using AVSimpleUI;
 using Xunit;
@@ -85,7 +86,12 @@ public class FlowTests : GameTest {
 
 	[Fact]
 	public void PauseResumesRestartsOrLeavesForLevelSelect() {
-		StartLevel("1");
+		Seed("0x1139", 1);
+		Restart();
+		Tap("LetsGo", "1Bike");
+		int before = EngineHost.SceneObjects().Count();
+		Tap("40", "Start");
+		Assert.True(Active("Level 40") && Active("flag1.png"));
 		Host.Wait(1);
 		Tap("Pause");
 		Assert.True(Active("Pause Layer") && !Active("HUD"));
@@ -99,7 +105,8 @@ public class FlowTests : GameTest {
 		Assert.True(Active("HUD") && !Active("Pause Layer"));
 
 		Tap("Pause", "3. Levels");
-		Assert.True(Active("Level Select") && !Active("Game") && Host.Find("Level 1") == null);
+		Assert.True(Active("Level Select") && !Active("Game") && !Active("Level 40"));
+		Assert.Equal(before, EngineHost.SceneObjects().Count());
 		Assert.Equal(new Vector3(0, 0, -10).ToString(), Camera.main.transform.position.ToString());
 	}
 

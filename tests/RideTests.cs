@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using AVSimpleUI;
@@ -23,6 +24,11 @@ public class RideTests : GameTest {
 		Assert.InRange(body.y, 0.5f, 1.25f);
 		Assert.Equal("1", GameDataCache.CurrentLevel);
 		Assert.True(Logged("[sound] whistle"));
+		// Level1.xml's mesh points (x, y, x2, y2 in hundredths), two triangles between neighbours.
+		Mesh ground = Host.Find("Mesh").GetComponent<MeshFilter>().mesh;
+		Assert.Equal(new[] { -500, 0, -500, -300, 1500, 0, 1500, -300, 2500, -60, 2500, -300, 5000, -60, 5000, -300 },
+			ground.vertices.SelectMany(v => new[] { (int)System.Math.Round(v.x * 100), (int)System.Math.Round(v.y * 100) }));
+		Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 2, 4, 3, 3, 4, 5, 4, 6, 5, 5, 6, 7 }, ground.triangles);
 	}
 
 	[Fact]
@@ -61,6 +67,7 @@ public class RideTests : GameTest {
 		Assert.Matches(new Regex(@"^0:0\d\.\d\d$"), end.timeText.text);
 		Assert.All(end.starSprites, s => Assert.Equal("star_obtained", s.spriteName));
 		Assert.True(end.nextLevelButton.activeInHierarchy);
+		Assert.Equal(Hud.scoreText.text, end.scoreText.text);
 		Assert.True(GameDataCache.Instance.GetLevelUnlocked(2));
 		Assert.True(Get<AchievementHandler>().AchievementCompleted(eAchievements.completeLevel1));
 
@@ -83,12 +90,13 @@ public class RideTests : GameTest {
 		Assert.Equal("100", Hud.healthText.text);
 		Assert.Equal(0, Player.body.transform.position.x, 1);
 
+		// Three lives: the level fails on the third crash, not before.
 		for(int life = 0; life < 2; life++) {
+			Assert.False(Active("End Layer"));
 			Host.Wait(1);
 			Player.body.transform.position = new Vector3(-20, 0, 0);
 			Host.Wait(5);
 		}
-		Assert.Equal("1", Hud.livesText.text);
 		Assert.Equal("LEVEL FAILED", Get<EndLevelHandler>().titleText.text);
 		Assert.False(Get<EndLevelHandler>().nextLevelButton.activeInHierarchy);
 	}
@@ -124,23 +132,5 @@ public class RideTests : GameTest {
 		Tap("NextButton");
 		Assert.Equal("Level 2", Hud.levelText.text);
 		Assert.Equal(3, Get<LevelControl>().PickupObjects.Count);
-	}
-
-	[Fact]
-	public void LevelFortyRidesToTheFlagAndLeavingItLeavesNothingBehind() {
-		Seed("0x1139", 1);
-		Restart();
-		Tap("LetsGo", "1Bike");
-		int before = System.Linq.Enumerable.Count(EngineHost.SceneObjects());
-		Tap("40", "Start");
-		Host.Press("go");
-		WaitForEnd();
-		Assert.Equal("LEVEL COMPLETE", Get<EndLevelHandler>().titleText.text);
-		Assert.False(Get<EndLevelHandler>().nextLevelButton.activeInHierarchy);
-		Host.Release();
-		Tap("2. Levels");
-		Assert.True(Active("Level Select"));
-		Assert.Null(Host.Find("Level 40"));
-		Assert.Equal(before, System.Linq.Enumerable.Count(EngineHost.SceneObjects()));
 	}
 }

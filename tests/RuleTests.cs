@@ -59,6 +59,11 @@ public class RuleTests : GameTest {
 		a.CompletedTrickCombo(1, 1, 0, 0, 0);
 		Assert.True(a.AchievementCompleted(eAchievements.comboFrontAndBackFlip));
 		Assert.Equal(1, PlayerPrefs.GetInt("0x3x" + (int)eAchievements.comboFrontAndBackFlip));
+		// Two seconds on the front wheel alone: 100 points of endo.
+		StuntHandler stunts = Get<StuntHandler>();
+		for(int frame = 0; frame < 121; frame++) stunts.UpdateStunt(-10, false, true);
+		stunts.UpdateStunt(-10, true, true);
+		Assert.True(a.AchievementCompleted(eAchievements.score100PointEndo));
 	}
 
 	[Fact]
@@ -136,6 +141,7 @@ public class RuleTests : GameTest {
 		end.ShowLayer(false, "40", 75.456f, 10);
 		Assert.Equal("1:15.46", end.timeText.text);
 		Assert.Equal("10", end.scoreText.text);
+		Assert.False(end.nextLevelButton.activeSelf);
 		Assert.StartsWith("Rate Me", AVMsgBox.OpenBox);
 		Assert.False(AVAdMobManager.Instance.IsAdvertShowing());
 		AVMsgBox.Answer(AVMsgBoxResponse.NO);

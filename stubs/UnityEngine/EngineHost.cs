@@ -178,13 +178,13 @@ namespace UnityEngine
 			r.resumeAt = wait == null ? 0 : Time.time + wait.seconds;
 		}
 
-		internal static Bounds BoxBounds(Transform t, Vector3 center, Vector3 size)
+		internal static Bounds BoxBounds(Transform t, Vector3 size)
 		{
 			Vector3[] corners = new Vector3[8];
 			for (int i = 0; i < 8; i++)
 			{
 				Vector3 corner = new Vector3((i & 1) == 0 ? -0.5f : 0.5f, (i & 2) == 0 ? -0.5f : 0.5f, (i & 4) == 0 ? -0.5f : 0.5f);
-				corners[i] = t.TransformPoint(center + Vector3.Scale(corner, size));
+				corners[i] = t.TransformPoint(Vector3.Scale(corner, size));
 			}
 			return Bounds.FromPoints(corners);
 		}

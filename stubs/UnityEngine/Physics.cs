@@ -4,15 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Acceleration, Impulse }
 
 	public class Rigidbody : Component
 	{
 		public Vector3 velocity;
 		public Vector3 angularVelocity;
 		public float mass = 1;
-		public bool isKinematic;
-		public bool useGravity = true;
 
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
 		{
@@ -50,7 +48,6 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		public float radius = 0.5f;
-		public Vector3 center;
 
 		public override Bounds bounds
 		{
@@ -58,7 +55,7 @@ namespace UnityEngine
 			{
 				Vector3 s = transform.lossyScale;
 				float r = radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z)));
-				return new Bounds(transform.TransformPoint(center), new Vector3(2 * r, 2 * r, 2 * r));
+				return new Bounds(transform.position, new Vector3(2 * r, 2 * r, 2 * r));
 			}
 		}
 	}
@@ -66,9 +63,8 @@ namespace UnityEngine
 	public class BoxCollider : Collider
 	{
 		public Vector3 size = Vector3.one;
-		public Vector3 center;
 
-		public override Bounds bounds { get { return EngineHost.BoxBounds(transform, center, size); } }
+		public override Bounds bounds { get { return EngineHost.BoxBounds(transform, size); } }
 	}
 
 	public class Collision
@@ -138,10 +134,10 @@ namespace UnityEngine
 
 			foreach (Rigidbody body in EngineHost.bodies.ToArray())
 			{
-				if (!body || body.isKinematic || body.gameObject.isAsset || !body.gameObject.activeInHierarchy) continue;
+				if (!body || body.gameObject.isAsset || !body.gameObject.activeInHierarchy) continue;
 				List<Collider> own = live.FindAll(c => !c.isTrigger && owner[c] == body);
 				Bounds[] before = own.ConvertAll(c => c.bounds).ToArray();
-				if (body.useGravity) body.velocity += gravity * dt;
+				body.velocity += gravity * dt;
 				Transform t = body.transform;
 				t.position += body.velocity * dt;
 				if (body.angularVelocity.magnitude > 0) t.rotation = Quaternion.Euler(body.angularVelocity * (Mathf.Rad2Deg * dt)) * t.rotation;

@@ -27,7 +27,7 @@ namespace UnityEngine
 				}
 				tk2dBaseSprite sprite = GetComponent<tk2dBaseSprite>();
 				Vector3 size = sprite == null ? new Vector3(1, 1, 0) : Vector3.Scale(new Vector3(1, 1, 0), sprite.scale);
-				return EngineHost.BoxBounds(transform, Vector3.zero, size);
+				return EngineHost.BoxBounds(transform, size);
 			}
 		}
 	}

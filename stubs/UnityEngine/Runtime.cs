@@ -61,7 +61,7 @@ namespace UnityEngine
 				foreach (Component c in EngineHost.components)
 				{
 					Camera cam = c as Camera;
-					if (cam && cam.enabled && cam.tag == "MainCamera" && !cam.gameObject.isAsset && cam.gameObject.activeInHierarchy) return cam;
+					if (cam && cam.enabled && cam.gameObject.tag == "MainCamera" && !cam.gameObject.isAsset && cam.gameObject.activeInHierarchy) return cam;
 				}
 				return null;
 			}
