@@ -69,10 +69,13 @@ public class DynamicAds : MonoBehaviour {
 			slotIdReference = adSlotPrefix;
 		}
 		
-		// The handler is added here and never removed, so the manager keeps calling it after this
-		// object is destroyed.
+		// The handler is removed again in OnDestroy.
 		AVHouseAdManager.Manager.advertImageDownloaded += AdvertImageDownloaded;		
 		
+	}
+	
+	void OnDestroy(){
+		AVHouseAdManager.Manager.advertImageDownloaded -= AdvertImageDownloaded;
 	}
 	
 	void AdvertImageDownloaded(string slotName){

@@ -88,9 +88,11 @@ public class EndLevelHandler : AVButtonHandler {
 		FailedLayer.SetActive(!levelComplete);
 				
 		// Shows m:ss.ff, e.g. 75.456 gives "1:15" plus ".46", which is "1:15.46".
-		int minutes = Mathf.FloorToInt(levelTime / 60.0f);
-    	int seconds = Mathf.FloorToInt(levelTime - minutes * 60);
-		float mSeconds = levelTime % 1;
+		// Rounded to hundredths first, so 59.996 shows as "1:00.00".
+		float shownTime = Mathf.Round(levelTime * 100) / 100;
+		int minutes = Mathf.FloorToInt(shownTime / 60.0f);
+    	int seconds = Mathf.FloorToInt(shownTime - minutes * 60);
+		float mSeconds = shownTime % 1;
         timeText.text = string.Format("{0:0}:{1:00}", minutes, seconds) + mSeconds.ToString(".00");
 		
 		scoreText.text = score.ToString();

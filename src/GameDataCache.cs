@@ -288,8 +288,8 @@ public class GameDataCache : MonoBehaviour {
 	}
 	
 	//Analytics function
-	void OnApplicationPause(){
-		ReportRageQuit();
+	void OnApplicationPause(bool paused){
+		if (paused) ReportRageQuit();
 	}
 	void OnApplicationQuit(){
 		ReportRageQuit();

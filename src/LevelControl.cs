@@ -79,7 +79,7 @@ public class LevelControl : MonoBehaviour {
 	public void CleanupData() {
 		// Clean up pickups
 		for(int i=0; i< PickupObjects.Count; i++) {
-			Destroy(PickupObjects[i]);
+			Destroy(PickupObjects[i].gameObject);
 		}
 		PickupObjects.Clear();
 		playerFinished = false;
@@ -170,7 +170,7 @@ public class LevelControl : MonoBehaviour {
 				normalForce.Normalize();
 				normalForce *= minePower;
 				
-				player.body.AddForceAtPosition(normalForce, distFromCentre, ForceMode.Impulse);
+				player.body.AddForceAtPosition(normalForce, obj.transform.position, ForceMode.Impulse);
 				
 				// AddDamage returning false means health ran out.
 				if(hud.AddDamage(damagePerMine) == false) {
@@ -193,6 +193,9 @@ public class LevelControl : MonoBehaviour {
 	
 	// Level finishing
 	IEnumerator EndLevel(bool wasComplete) {
+		// Another check may already have ended the level this frame.
+		if(gameOver) yield break;
+		
 		CameraFollow2D camControl = Camera.main.GetComponent<CameraFollow2D>();
 		if(camControl != null) {
 			camControl.SetFollowTarget(false, false, null);

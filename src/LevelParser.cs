@@ -40,6 +40,8 @@ public class LevelParser {
 		{
 			Debug.Log("Loading file from explicit path");
 			WWW www = new WWW("file:///" + fileName);
+			// The file loads in the background; its bytes are ready once isDone.
+			while(!www.isDone) {}
 			string xmlString = System.Text.Encoding.UTF8.GetString (www.bytes);
 			docMain.LoadXml(xmlString);
 		}
@@ -65,7 +67,7 @@ public class LevelParser {
 			bool isPickup = false;
 			float posX, posY, scaleX, scaleY;
 			posX = posY = scaleX = scaleY = 0.0f;
-			// Missing attributes throw; float.Parse uses the current culture's decimal separator.
+			// Missing attributes throw; numbers use a dot as decimal separator whatever the locale.
 			posX = floatFromString(node.Attributes["x"].Value);
 			posX *= pointScale;
 			posY = floatFromString(node.Attributes["y"].Value);
@@ -265,7 +267,7 @@ public class LevelParser {
 	}
 	
 	private float floatFromString(string input) {
-		float outFloat = float.Parse(input);
+		float outFloat = float.Parse(input, System.Globalization.CultureInfo.InvariantCulture);
 		return outFloat;
 	}
 	

@@ -29,6 +29,10 @@ public class RideTests : GameTest {
 		Assert.Equal(new[] { -500, 0, -500, -300, 1500, 0, 1500, -300, 2500, -60, 2500, -300, 5000, -60, 5000, -300 },
 			ground.vertices.SelectMany(v => new[] { (int)System.Math.Round(v.x * 100), (int)System.Math.Round(v.y * 100) }));
 		Assert.Equal(new[] { 0, 2, 1, 1, 2, 3, 2, 4, 3, 3, 4, 5, 4, 6, 5, 5, 6, 7 }, ground.triangles);
+
+		GameObject coin = control.PickupObjects[0].gameObject;
+		control.CleanupData();
+		Assert.False(coin);
 	}
 
 	[Fact]
@@ -90,13 +94,22 @@ public class RideTests : GameTest {
 		Assert.Equal("100", Hud.healthText.text);
 		Assert.Equal(0, Player.body.transform.position.x, 1);
 
+		// A mine that empties the health while the head is down costs one life, not two.
+		Host.Wait(1);
+		Player.body.transform.rotation = Quaternion.Euler(0, 0, 180);
+		Player.body.transform.position = new Vector3(5, 0.5f, 0);
+		Host.Wait(0.2f);
+		Hud.ResetHud(false);
+		Hud.AddDamage(70);
+		Player.body.transform.position = new Vector3(17, 0.5f, 0);
+		Host.Wait(2.5f);
+		Assert.Equal("1", Hud.livesText.text);
+
 		// Three lives: the level fails on the third crash, not before.
-		for(int life = 0; life < 2; life++) {
-			Assert.False(Active("End Layer"));
-			Host.Wait(1);
-			Player.body.transform.position = new Vector3(-20, 0, 0);
-			Host.Wait(5);
-		}
+		Assert.False(Active("End Layer"));
+		Host.Wait(1);
+		Player.body.transform.position = new Vector3(-20, 0, 0);
+		Host.Wait(5);
 		Assert.Equal("LEVEL FAILED", Get<EndLevelHandler>().titleText.text);
 		Assert.False(Get<EndLevelHandler>().nextLevelButton.activeInHierarchy);
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using AVSimpleUI;
@@ -110,6 +111,17 @@ public class RuleTests : GameTest {
 			Assert.Single(p.levelObjects);
 			Assert.Equal(4, p.levelMeshObjects[0].MeshPoints.Count);
 		}
+
+		// A locale with a decimal comma still reads the files' decimal dots.
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		string file = Path.GetTempFileName();
+		File.WriteAllText(file, "<L><Layer type='Bike' x='12.5' y='0'/></L>");
+		LevelParser dotted = new LevelParser();
+		dotted.LoadLevelWithName(file, true);
+		CultureInfo.CurrentCulture = culture;
+		File.Delete(file);
+		Assert.Equal(0.125f, dotted.startPosition.x, 3);
 	}
 
 	[Fact]
@@ -214,6 +226,13 @@ public class RuleTests : GameTest {
 		ad.Show();
 		Tap("House Ad");
 		Assert.True(Logged("[house ad] open fallback from slotFallback"));
+
+		// A destroyed ad no longer takes downloads.
+		ad.canUseFallback = false;
+		ad.ReloadAdWithSlotId("slot7");
+		UnityEngine.Object.Destroy(ad.gameObject);
+		AVHouseAdManager.Manager.AddAdvert("slot7", new AVHouseAd { image = new Texture2D(100, 100), adURL = "late" });
+		Assert.False(ad.loadedAd);
 	}
 
 	[Fact]

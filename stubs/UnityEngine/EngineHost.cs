@@ -153,6 +153,8 @@ namespace UnityEngine
 
 		internal static void DestroyTree(GameObject go)
 		{
+			foreach (Component c in go.components.ToArray())
+				if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) Send(c, "OnDestroy");
 			go.destroyed = true;
 			foreach (Component c in go.components) c.destroyed = true;
 			foreach (Transform child in go.transform.children.ToArray()) DestroyTree(child.gameObject);

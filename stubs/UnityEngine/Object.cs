@@ -53,6 +53,7 @@ namespace UnityEngine
 			{
 				Component c = (Component)obj;
 				if (c is Behaviour && c.gameObject.activeInHierarchy && ((Behaviour)c).enabled) EngineHost.Send(c, "OnDisable");
+				if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) EngineHost.Send(c, "OnDestroy");
 				c.destroyed = true;
 				c.gameObject.components.Remove(c);
 			}

@@ -192,15 +192,19 @@ namespace UnityEngine
 		internal static void Reset() { assets.Clear(); }
 	}
 
+	// Loads in the background, as in Unity: bytes stay empty until isDone.
 	public class WWW
 	{
-		public byte[] bytes { get; private set; }
+		readonly System.Threading.Tasks.Task<byte[]> download;
 
 		public WWW(string url)
 		{
 			string file = url.StartsWith("file://") ? url.Substring(7) : url;
 			while (file.StartsWith("//")) file = file.Substring(1);
-			bytes = File.ReadAllBytes(file);
+			download = System.Threading.Tasks.Task.Run(() => File.ReadAllBytes(file));
 		}
+
+		public bool isDone { get { return download.IsCompleted; } }
+		public byte[] bytes { get { return download.IsCompletedSuccessfully ? download.Result : new byte[0]; } }
 	}
 }
