@@ -96,8 +96,8 @@ public class DynamicAds : MonoBehaviour {
 					
 				meshRender.material.mainTexture = AdvertObject.image;
 
-				Vector2 spriteSize = new Vector2(((Texture)AdvertObject.image).width * 0.9f, 
-											((Texture)AdvertObject.image).height * 0.9f);
+				Vector2 spriteSize = new Vector2(AdvertObject.image.width * 0.9f, 
+											AdvertObject.image.height * 0.9f);
 							
 				// Scale is worked out as 90% of image pixels at 100 pixels per unit. For example,
 				// a 200px wide image on a 1-unit mesh gives 180/100 = 1.8.

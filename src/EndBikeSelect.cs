@@ -44,7 +44,7 @@ public class EndBikeSelect : AVButtonHandler {
 		
 		// Bike buttons are named from their first character: '1' (49) maps to index 0. Names that
 		// start with any other character give an index that IsBikeUnlocked rejects.
-		int bikeSelected = (int)buttonName[0] - 49;
+		int bikeSelected = buttonName[0] - 49;
 		
 		if (buttonName == "NextButton"){ bikeSelected = activeSelection; }
 		
