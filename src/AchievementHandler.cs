@@ -90,7 +90,7 @@ public class AchievementHandler : MonoBehaviour {
         // A missing key reads as 0, so a fresh install starts with everything incomplete. Any
         // stored value above zero counts as done.
         for(int i = 0; i < achievementsCompleted.Length; i++)
-            achievementsCompleted[i] = PlayerPrefs.GetInt(achievementKeyPrefix + i) > 0 ? true : false;
+            achievementsCompleted[i] = PlayerPrefs.GetInt(achievementKeyPrefix + i) > 0;
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public class LevelObject : MonoBehaviour {
 	public void SetTypeString(string input) {
 		if(input == "pickup_token.png") {			
 			pickupType = ePickupTypes.ePickupCoin;
-			SphereCollider collider = GetComponent<SphereCollider>(); collider.radius = 0.235f;
+			GetComponent<SphereCollider>().radius = 0.235f;
 		}
 		else if(input == "pickup_mine.png") {
 			pickupType = ePickupTypes.ePickupMine;
@@ -30,11 +30,11 @@ public class LevelObject : MonoBehaviour {
 			explosion = explosionObj.GetComponent<tk2dSpriteAnimator>();
 			explosion.playAutomatically = false;
 			
-			SphereCollider collider = GetComponent<SphereCollider>(); collider.radius = 0.44f;
+			GetComponent<SphereCollider>().radius = 0.44f;
 		}
 		else if(input == "pickup_health.png") {
 			pickupType = ePickupTypes.ePickupHealth;
-			SphereCollider collider = GetComponent<SphereCollider>(); collider.radius = 0.21f;
+			GetComponent<SphereCollider>().radius = 0.21f;
 		}
 	}
 	

@@ -262,22 +262,18 @@ public class LevelParser {
 		y = float.Parse(stringSplit[1]);
 		z = float.Parse(stringSplit[2]);
 		
-		Vector3 stringVector = new Vector3(x, y, z);
-		return stringVector;
+		return new Vector3(x, y, z);
 	}
 	
 	private float floatFromString(string input) {
-		float outFloat = float.Parse(input, System.Globalization.CultureInfo.InvariantCulture);
-		return outFloat;
+		return float.Parse(input, System.Globalization.CultureInfo.InvariantCulture);
 	}
 	
 	private bool booleanFromString(string input) {
-		bool outBoolean = bool.Parse(input);
-		return outBoolean;
+		return bool.Parse(input);
 	}
 	
 	private int integerFromString(string input) {
-		int outInt = int.Parse(input);
-		return outInt;
+		return int.Parse(input);
 	}
 }
