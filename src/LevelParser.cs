@@ -153,10 +153,10 @@ public class LevelParser {
 		}
 		
 		// Generate bezier curve
-		Vector3 prevPrev = levelPoints[0].position;
-		Vector3 next = Vector3.zero;
+		Vector3 previous = levelPoints[0].position;
+		Vector3 nextNext = Vector3.zero;
 		Vector3 curr = Vector3.zero;
-		Vector3 prev = Vector3.zero;
+		Vector3 next = Vector3.zero;
 		
 		// Each segment needs the next two points, so a single point adds nothing in the loop and
 		// then fails on Count - 2.
@@ -166,8 +166,8 @@ public class LevelParser {
 			PhysicsPointDef obj2 = levelPoints[i+2];
 			
 			curr = obj0.position;
-			prev = obj1.position;
-			next = obj2.position;
+			next = obj1.position;
+			nextNext = obj2.position;
 			
 			// curveType 0 keeps the point as a sharp corner; anything else smooths toward the next
 			// point.
@@ -175,27 +175,27 @@ public class LevelParser {
 				levelBezierPoints.Add(curr);
 			}
 			else {
-				makeBezierCurve(prevPrev, next, curr, prev, levelBezierPoints);
+				makeBezierCurve(previous, nextNext, curr, next, levelBezierPoints);
 			}
 			
-			prevPrev = obj0.position;
+			previous = obj0.position;
 		}
 		
 		PhysicsPointDef preLastPoint = levelPoints[levelPoints.Count - 2];
 		curr = preLastPoint.position;
-		prev = levelPoints[levelPoints.Count - 1].position;
+		next = levelPoints[levelPoints.Count - 1].position;
 		
 		if(preLastPoint.curveType == 0) {
 			levelBezierPoints.Add(curr);
 		}
 		else {
-			makeBezierCurve(prevPrev, prev, curr, prev, levelBezierPoints);
+			makeBezierCurve(previous, next, curr, next, levelBezierPoints);
 		}
 		// This last point helps the gameplay in cases where the finish is near the end of a hill
-		levelBezierPoints.Add(prev);
+		levelBezierPoints.Add(next);
 		// A flat run 100 units past the end keeps the track under the bike after the finish.
-		prev.x += 100.0f;
-		levelBezierPoints.Add(prev);
+		next.x += 100.0f;
+		levelBezierPoints.Add(next);
 	}
 	
 	/// <summary>
