@@ -6,7 +6,7 @@ using AVSimpleUI;
 using Xunit;
 
 /// <summary>
-/// The rules the jobs rest on: progress, leaderboards, achievements, the level parser, the end
+/// The game's rules: progress, leaderboards, achievements, the level parser, the end
 /// screen's prompts, adverts and the smaller parts.
 /// </summary>
 public class RuleTests : GameTest {
